@@ -36,19 +36,26 @@ namespace UpdatingUpdator
             // Stopping the timer first keeps a slow update from overlapping with the next
             // five-second tick; it is restarted at the end.
             updateCheckTimer.Stop();
-            var currentFile = Standard.MainFolderPath + Standard.ServiceFolder + "\\" + Standard.InfoFilename;
-            var newFile = Standard.MainFolderPath + Standard.UpdateAtFilename;
-            var newInfo = DBWUpdater.CompareUpdaterVersions(newFile, currentFile);
-            // A null result or an empty UpdateFolder means no update is waiting, so nothing is
-            // stopped or replaced.
-            if (newInfo != null && !newInfo.UpdateFolder.Equals(""))
+            try
             {
-                if (newInfo.IsNewer)
-                    UpdateService(newInfo);
+                var currentFile = Standard.MainFolderPath + Standard.ServiceFolder + "\\" + Standard.InfoFilename;
+                var newFile = Standard.MainFolderPath + Standard.UpdateAtFilename;
+                var newInfo = DBWUpdater.CompareUpdaterVersions(newFile, currentFile);
+                // A null result or an empty UpdateFolder means no update is waiting, so nothing is
+                // stopped or replaced.
+                if (newInfo != null && !newInfo.UpdateFolder.Equals(""))
+                {
+                    if (newInfo.IsNewer)
+                        UpdateService(newInfo);
+                }
+                else
+                {
+                    Log.Debug("The file doesn't exist");
+                }
             }
-            else
+            catch (Exception ex)
             {
-                Log.Debug("The file doesn't exist");
+                Log.Error(ex);
             }
             updateCheckTimer.Start();
         }

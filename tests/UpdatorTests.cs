@@ -34,14 +34,20 @@ namespace UpdatingUpdator.Tests
             }
         }
 
-        [Fact]
-        public void StartedServiceChecksForAnUpdateAndStops()
+        [Theory]
+        [InlineData(null, "The file doesn't exist")]
+        [InlineData("x", "ERROR")]
+        public void StartedServiceChecksEveryFiveSecondsAndStops(string version, string checkLog)
         {
-            RunService(7);
+            WriteInfo(Path.Combine(mainFolder, Standard.ServiceFolder, Standard.InfoFilename), "1.0");
+            if (version != null)
+                WriteInfo(Path.Combine(mainFolder, Standard.UpdateAtFilename), version, "update1");
+            RunService(18);
 
             var log = File.ReadAllText(Path.Combine(mainFolder, Standard.LogEventLogName + ".log"));
             Assert.Contains(Standard.LogEventLogName + " started.", log);
-            Assert.Contains("The file doesn't exist", log);
+            Assert.Contains(checkLog, log);
+            Assert.True(log.Split('\n').Count(line => line.Contains("Service Updater")) > 1);
             Assert.Contains("Service stopped", log);
         }
 
