@@ -101,6 +101,10 @@ namespace UpdatingUpdator
                 DBWUpdater.EmptyFolder(currentFolderPath);
                 Log.Debug("Moving updated service files : " + newFolderPath + " to current " + currentFolderPath);
                 DBWUpdater.DirectoryCopy(newFolderPath, currentFolderPath, true);
+                Directory.Delete(newFolderPath, true);
+                // The update folder itself is removed only when no other subfolders remain in it.
+                if (Directory.GetDirectories(Standard.MainFolderPath + newInfo.UpdateFolder).Length == 0)
+                    Directory.Delete(Standard.MainFolderPath + newInfo.UpdateFolder, true);
             }
             catch (Exception ex)
             {
@@ -108,12 +112,6 @@ namespace UpdatingUpdator
             }
             finally
             {
-                //Cleanup no matter if it works or not
-                Directory.Delete(newFolderPath, true);
-                // The update folder itself is removed only when no other subfolders remain in it.
-                if (Directory.GetDirectories(Standard.MainFolderPath + newInfo.UpdateFolder).Length == 0)
-                    Directory.Delete(Standard.MainFolderPath + newInfo.UpdateFolder, true);
-                
                 // A missing service folder at this point means the empty-and-copy step left
                 // nothing behind.
                 if (!Directory.Exists(currentFolderPath))

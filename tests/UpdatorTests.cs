@@ -37,6 +37,7 @@ namespace UpdatingUpdator.Tests
         [Theory]
         [InlineData(null, "The file doesn't exist")]
         [InlineData("x", "ERROR")]
+        [InlineData("1.1", "Starting Service")]
         public void StartedServiceChecksEveryFiveSecondsAndStops(string version, string checkLog)
         {
             WriteInfo(Path.Combine(mainFolder, Standard.ServiceFolder, Standard.InfoFilename), "1.0");
