@@ -84,7 +84,7 @@ namespace UpdatingUpdator
             Log.Debug("Waiting for complete stop");
             // The files are replaced only after a full stop, since the running service would still
             // hold them open.
-            controller.WaitForStatus(ServiceControllerStatus.Stopped);
+            controller.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
 
             // An extra five-second pause after the stop, before any file is touched.
             Thread.Sleep(5000);
@@ -132,7 +132,7 @@ namespace UpdatingUpdator
             // The service is started again even when the copy failed, so it runs with whatever
             // files are left.
             controller.Start();
-            controller.WaitForStatus(ServiceControllerStatus.Running);
+            controller.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
         }
 
         protected override void OnStop()

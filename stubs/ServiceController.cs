@@ -31,10 +31,10 @@ namespace System.ServiceProcess
             SetStatus(ServiceControllerStatus.Running, "started");
         }
 
-        public void WaitForStatus(ServiceControllerStatus desiredStatus)
+        public void WaitForStatus(ServiceControllerStatus desiredStatus, TimeSpan timeout)
         {
-            while (Status != desiredStatus)
-                Thread.Sleep(100);
+            if (!SpinWait.SpinUntil(() => Status == desiredStatus, timeout))
+                throw new TimeoutException();
         }
 
         private void SetStatus(ServiceControllerStatus status, string word)
