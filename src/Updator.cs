@@ -1,11 +1,11 @@
 using System;
 using System.ComponentModel;
-using System.Diagnostics;
 using System.IO;
 using System.ServiceProcess;
 using System.Threading;
 using System.Timers;
 using com.obrefen.mivatia.beautywall.core;
+using com.obrefen.mivatia.beautywall.core.Model;
 using Timer = System.Timers.Timer;
 
 namespace UpdatingUpdator
@@ -60,7 +60,7 @@ namespace UpdatingUpdator
             updateCheckTimer.Start();
         }
 
-        private static void UpdateService(com.obrefen.mivatia.beautywall.core.Model.UpdateInfo newInfo)
+        private static void UpdateService(UpdateInfo newInfo)
         {
             Log.Info("------------------------------------------------------");
             Log.Info("Updating the main service");
